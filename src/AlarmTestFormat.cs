@@ -65,12 +65,12 @@ namespace renvofen.micaps3
             ToolStripButton[] boundedToolStripButton = new ToolStripButton[1];
             boundedToolStripButton[0] = alarmDoToolStripButton;
 
-            // This object is filled in but never added to userAddedTool, so it goes nowhere from
-            // here.
+            // Hands the module's buttons on to the host.
             UserAddedToolButtons userToolButtons
                 = new UserAddedToolButtons();
             userToolButtons.RegisteredName = "RENVOFEN_MICAPS3_ALARM";
             userToolButtons.AddedButtons = boundedToolStripButton;
+            userAddedTool.Add(userToolButtons);
                                    
         }
 
@@ -259,8 +259,8 @@ namespace renvofen.micaps3
             string back = "no";
             string[] sa = ToStringArray(header);
            
-            // The array always has 100 slots, so this check never returns early.
-            if(sa.Length<2)
+            // Fewer than two tokens cannot hold "diamond 121".
+            if(Convert.ToInt32(sa[0])<2)
             {
                 back = "no";
                 return back;

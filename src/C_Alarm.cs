@@ -132,7 +132,7 @@ namespace renvofen.micaps3
             // The header must have at least three tokens, the first nonzero and then "diamond" and
             // "121"; a short line throws on indexing, and a non-numeric first token throws from
             // Convert.
-            tokens = GlobalRes.ToStringArray(firstLine);
+            tokens = AlarmTestFormat.ToStringArray(firstLine);
             if (Convert.ToInt32(tokens[0]) == 0 ||
                 tokens[1] != "diamond" ||
                 tokens[2] != "121")
@@ -318,7 +318,7 @@ namespace renvofen.micaps3
                 this.c_arrayRegion[i] = arrayRegion[i];
             }
             this.c_AlarmColor = alarmColor;
-
+            this.map.ViewWidget.glControl.GetGraphic().Show();
         }
         
         //2008-09-02
