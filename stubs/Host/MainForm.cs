@@ -46,7 +46,7 @@ namespace renvofen.micaps3
 
             propertyGrid.Dock = DockStyle.Right;
             propertyGrid.Width = 230;
-            propertyGrid.PropertyValueChanged += delegate { map.ViewWidget.Invalidate(); };
+            propertyGrid.PropertyValueChanged += delegate { map.ViewWidget.Redraw(); };
             viewArea.Dock = DockStyle.Fill;
             map.ViewWidget.Dock = DockStyle.Fill;
             map.ViewWidget.Paint += PaintMap;
@@ -102,7 +102,7 @@ namespace renvofen.micaps3
                     if (((C_ChartBase)layer.obj).cb_filename == fileName) layers.Remove(layer);
                 }
                 propertyGrid.SelectedObject = null;
-                map.ViewWidget.Invalidate();
+                map.ViewWidget.Redraw();
             }
         }
 
@@ -122,7 +122,7 @@ namespace renvofen.micaps3
                 chart.AddLayer(layers);
                 layers.Sort(Comparer<object>.Create((a, b) => ((LayerZOrder)a).zOrder.CompareTo(((LayerZOrder)b).zOrder)));
                 propertyGrid.SelectedObject = chart.GetPropertyInstance();
-                map.ViewWidget.Invalidate();
+                map.ViewWidget.Redraw();
                 return;
             }
         }
@@ -145,6 +145,7 @@ namespace renvofen.micaps3
                 e.Graphics.DrawString(countyNames[i], Font, Brushes.DimGray, cx, cy);
             }
             foreach (LayerZOrder layer in layers) ((C_ChartBase)layer.obj).Draw(map.ViewWidget.GetGraphic());
+            propertyGrid.Refresh();
         }
 
         void MapMouseDown(object sender, MouseEventArgs e)

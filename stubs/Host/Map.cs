@@ -1,5 +1,6 @@
 // Stand-in for the host weather-map program, which can't be had: its map, drawn with GDI+ in place of
 // the host's OpenGL renderer, under a fixed linear projection of a small area near 114E 30.5N.
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using basic.OPENGL.Entities;
@@ -26,10 +27,15 @@ namespace renvofen.micaps3
         }
     }
 
-    /// <summary>The map control; it is its own drawing surface.</summary>
+    /// <summary>
+    /// The map control; it is its own drawing surface. Like a GL view it renders a frame only when
+    /// asked (Redraw, a new size) and shows the last frame again when it is merely uncovered.
+    /// </summary>
     public class MapView : Control
     {
         readonly basic.OPENGL.GLGraphics graphic;
+        Bitmap frame;
+        bool stale = true;
 
         public MapView()
         {
@@ -49,10 +55,27 @@ namespace renvofen.micaps3
             return graphic;
         }
 
+        public void Redraw()
+        {
+            stale = true;
+            Refresh();
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
-            graphic.graphics = e.Graphics;
-            base.OnPaint(e);
+            if (stale || frame == null || frame.Size != ClientSize)
+            {
+                stale = false;
+                if (frame != null) frame.Dispose();
+                frame = new Bitmap(Math.Max(1, ClientSize.Width), Math.Max(1, ClientSize.Height));
+                using (Graphics g = Graphics.FromImage(frame))
+                {
+                    g.Clear(BackColor);
+                    graphic.graphics = g;
+                    base.OnPaint(new PaintEventArgs(g, ClientRectangle));
+                }
+            }
+            e.Graphics.DrawImage(frame, 0, 0);
         }
     }
 }
@@ -62,10 +85,10 @@ namespace basic.OPENGL
     /// <summary>Draws on the map during its paint; Show() repaints the map.</summary>
     public class GLGraphics
     {
-        readonly Control control;
+        readonly renvofen.micaps3.MapView control;
         public Graphics graphics;
 
-        public GLGraphics(Control control)
+        public GLGraphics(renvofen.micaps3.MapView control)
         {
             this.control = control;
         }
@@ -80,7 +103,7 @@ namespace basic.OPENGL
 
         public void Show()
         {
-            control.Refresh();
+            control.Redraw();
         }
     }
 }
