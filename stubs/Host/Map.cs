@@ -63,11 +63,16 @@ namespace renvofen.micaps3
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            if (stale || frame == null || frame.Size != ClientSize)
+            Size size = new Size(Math.Max(1, ClientSize.Width), Math.Max(1, ClientSize.Height));
+            if (frame == null || frame.Size != size)
+            {
+                if (frame != null) frame.Dispose();
+                frame = new Bitmap(size.Width, size.Height);
+                stale = true;
+            }
+            if (stale)
             {
                 stale = false;
-                if (frame != null) frame.Dispose();
-                frame = new Bitmap(Math.Max(1, ClientSize.Width), Math.Max(1, ClientSize.Height));
                 using (Graphics g = Graphics.FromImage(frame))
                 {
                     g.Clear(BackColor);
