@@ -140,6 +140,7 @@ namespace renvofen.micaps3
                 alarmDoPanel.TopLevel = false;
                 alarmDoPanel.Parent = viewA;
                 alarmDoPanel.Visible = false;
+                alarmDoPanel.button5.Click += new EventHandler(this.btn_clicked);
             }
             if (alarmDoPanel.IsDisposed)
             {
@@ -148,6 +149,7 @@ namespace renvofen.micaps3
                 alarmDoPanel.TopLevel = false;
                 alarmDoPanel.Parent = viewA;
                 alarmDoPanel.Visible = false;
+                alarmDoPanel.button5.Click += new EventHandler(this.btn_clicked);
             }
             alarmDoPanel.Visible = !alarmDoPanel.Visible;
             string fileName;
@@ -180,8 +182,7 @@ namespace renvofen.micaps3
 
         /// <summary>
         /// Splits a line into tokens of digits, '.', '-', ASCII letters or chars above 128; slot 0
-        /// holds the count and tokens start at slot 1. Only the first 100 chars are scanned, and an
-        /// empty line throws.
+        /// holds the count and tokens start at slot 1. Only the first 100 chars are scanned.
         /// </summary>
         public static string[] ToStringArray(string line)
         {
@@ -226,11 +227,11 @@ namespace renvofen.micaps3
                 }
             }
 
-            // A token still open at the scan end is only kept if the line's last char is a digit;
-            // "diamond 121" gives {"2","diamond","121"}.
-            if (line[line.Length - 1] >= '0' && line[line.Length - 1] <= '9')
+            // A token still open at the scan end is kept up to that end; "diamond 121" gives
+            // {"2","diamond","121"}.
+            if (getDigitalBegin)
             {
-                sa[numfound] = line.Substring(posStart, line.Length - posStart);
+                sa[numfound] = line.Substring(posStart, Len - posStart);
                 numfound++;
             }
 

@@ -45,13 +45,13 @@ namespace renvofen.micaps3
         C_Alarm_Property property;        
         public string NoExist;
         public int NoExistNum;
+        bool noExistShown;
         public string c_AlarmColor;
 
         //2008-08-27Modify
         System.Collections.ArrayList polyLines = new System.Collections.ArrayList();
         /// <summary>
-        /// Fixed at 100 slots, so an outline can hold at most 99 clicks plus the closing point
-        /// before the index runs past the end.
+        /// Starts at 100 slots and doubles whenever an outline's clicks fill it.
         /// </summary>
         System.Drawing.PointF[] ArrayPointF = new PointF[100];
         public int pointNum;
@@ -127,11 +127,11 @@ namespace renvofen.micaps3
 
 
             string firstLine = f.ReadLine();
+            f.Close();
             string[] tokens;
 
-            // The header must have at least three tokens, the first nonzero and then "diamond" and
-            // "121"; a short line throws on indexing, and a non-numeric first token throws from
-            // Convert.
+            // The header's first two tokens must be "diamond" and "121"; tokens[0] holds the count,
+            // which is 0 for an empty line.
             tokens = AlarmTestFormat.ToStringArray(firstLine);
             if (Convert.ToInt32(tokens[0]) == 0 ||
                 tokens[1] != "diamond" ||
@@ -264,10 +264,11 @@ namespace renvofen.micaps3
                             }
                         }
                     }
-                    // Shown on every redraw while names are unmatched, unless
+                    // Shown once for each list the panel passes, not on every redraw, unless
                     // GlobalRes.noMessageBox suppresses it.
-                    if (NoExistNum != 0 && !GlobalRes.noMessageBox)
+                    if (NoExistNum != 0 && !GlobalRes.noMessageBox && !noExistShown)
                     {
+                        noExistShown = true;
                         MessageBox.Show("共有" + this.NoExist + NoExistNum.ToString()  + "个行政区不匹配"
                            , "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
@@ -318,6 +319,7 @@ namespace renvofen.micaps3
                 this.c_arrayRegion[i] = arrayRegion[i];
             }
             this.c_AlarmColor = alarmColor;
+            this.noExistShown = false;
             this.map.ViewWidget.glControl.GetGraphic().Show();
         }
         
@@ -331,6 +333,7 @@ namespace renvofen.micaps3
 
             if (property.区域选择)
             {
+                if (pointNum == ArrayPointF.Length) Array.Resize(ref this.ArrayPointF, pointNum * 2);
                 if (statusId == 0 && mouseId == 0)
                 {
                     if (pointNum == 0)
@@ -349,7 +352,7 @@ namespace renvofen.micaps3
                         {
                             this.map.MemTY(this.ArrayPointF[pointNum - 1].X, this.ArrayPointF[pointNum - 1].Y, ref x1, ref y1);
                             this.map.MemTY(this.ArrayPointF[pointNum].X, this.ArrayPointF[pointNum].Y, ref x2, ref y2);
-                            g.DrawLine(new Pen(Color.Blue, 2.0f), x1, y1, x2, y2);
+                            using (Pen pen = new Pen(Color.Blue, 2.0f)) g.DrawLine(pen, x1, y1, x2, y2);
                         }
                         g.Dispose();
                     }
@@ -396,6 +399,7 @@ namespace renvofen.micaps3
                             float xValue, yValue;
 
                             int count = 0;
+                            Array.Clear(this.ctyNameArr, 0, this.ctyNameArr.Length);
                             for (int i = 1; i < 30; i++)
                             {
                                 for (int j = 1; j < 30; j++)
@@ -455,7 +459,7 @@ namespace renvofen.micaps3
                             }
 
                             //用 SolidColor 设置了透明参数
-                            g.FillPolygon(new SolidBrush(Color.FromArgb(100, 0, 0, 255)), pointF);
+                            using (SolidBrush outline = new SolidBrush(Color.FromArgb(100, 0, 0, 255))) g.FillPolygon(outline, pointF);
 
                             string strCol = AlarmTestFormat.alarmDoPanel.comboBox2.Text;
                             string strAlar = AlarmTestFormat.alarmDoPanel.comboBox1.Text;
@@ -510,12 +514,13 @@ namespace renvofen.micaps3
                                                 }
                                                 
                                                 SolidBrush sb = new SolidBrush(Color.Yellow);
-                                                if (this.c_AlarmColor == "黄色") sb = new SolidBrush(Color.Yellow);
-                                                else if (this.c_AlarmColor == "红色") sb = new SolidBrush(Color.Red);
-                                                else if (this.c_AlarmColor == "蓝色") sb = new SolidBrush(Color.Blue);
-                                                else if (this.c_AlarmColor == "橙色") sb = new SolidBrush(Color.Orange);
+                                                if (this.c_AlarmColor == "黄色") sb.Color = Color.Yellow;
+                                                else if (this.c_AlarmColor == "红色") sb.Color = Color.Red;
+                                                else if (this.c_AlarmColor == "蓝色") sb.Color = Color.Blue;
+                                                else if (this.c_AlarmColor == "橙色") sb.Color = Color.Orange;
 
                                                 g.FillPolygon(sb, pointF);
+                                                sb.Dispose();
                                             }
 
                                         }
@@ -611,12 +616,13 @@ namespace renvofen.micaps3
                                                 }
                                                 
                                                 SolidBrush sb = new SolidBrush(Color.Yellow);
-                                                if (this.c_AlarmColor == "黄色") sb = new SolidBrush(Color.Yellow);
-                                                else if (this.c_AlarmColor == "红色") sb = new SolidBrush(Color.Red);
-                                                else if (this.c_AlarmColor == "蓝色") sb = new SolidBrush(Color.Blue);
-                                                else if (this.c_AlarmColor == "橙色") sb = new SolidBrush(Color.Orange);
+                                                if (this.c_AlarmColor == "黄色") sb.Color = Color.Yellow;
+                                                else if (this.c_AlarmColor == "红色") sb.Color = Color.Red;
+                                                else if (this.c_AlarmColor == "蓝色") sb.Color = Color.Blue;
+                                                else if (this.c_AlarmColor == "橙色") sb.Color = Color.Orange;
 
                                                 g.FillPolygon(sb, pointF);
+                                                sb.Dispose();
                                             }
 
                                         }

@@ -103,6 +103,8 @@ namespace AlarmTests
                 Assert.NotSame(closed, Panel);
                 Assert.True(Panel.Visible);
                 Assert.Single(host.layers);
+                PanelButton("输出");
+                Assert.Empty(host.layers);
             }
         }
 
@@ -152,7 +154,20 @@ namespace AlarmTests
                 property.发生区域显示 = true;
                 Panel.comboBox2.SelectedItem = "红色";
                 Panel.textBox6.Text = "汉口、不存在";
-                PanelButton("显示");
+                int boxes = 0;
+                using (Timer closer = new Timer { Interval = 50 })
+                {
+                    closer.Tick += delegate
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Text == "提示").ToList()) { boxes++; box.Close(); }
+                    };
+                    closer.Start();
+                    GlobalRes.noMessageBox = false;
+                    PanelButton("显示");
+                    host.map.ViewWidget.Redraw();
+                    GlobalRes.noMessageBox = true;
+                }
+                Assert.Equal(1, boxes);
                 Assert.Equal(1, property.无法匹配区域);
                 Assert.Equal(Color.Red.ToArgb(), PixelAt(host, 114.15f, 30.68f).ToArgb());
                 Assert.NotEqual(Color.Red.ToArgb(), PixelAt(host, 114.08f, 30.5f).ToArgb());

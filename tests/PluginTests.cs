@@ -24,6 +24,7 @@ namespace AlarmTests
             Assert.Equal("no", format.TestFormatByHeader("diamond 4 08 06 01"));
             Assert.Equal("no", format.TestFormatByHeader("diamond 自动站"));
             Assert.Equal("no", format.TestFormatByHeader("diamond x"));
+            Assert.Equal("no", format.TestFormatByHeader(""));
         }
 
         [Fact]
