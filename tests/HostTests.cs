@@ -160,6 +160,8 @@ namespace AlarmTests
                     closer.Tick += delegate
                     {
                         foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Text == "提示").ToList()) { boxes++; box.Close(); }
+                        // A box raised again by every repaint would never stop: end it after the second.
+                        if (boxes > 1) GlobalRes.noMessageBox = true;
                     };
                     closer.Start();
                     GlobalRes.noMessageBox = false;

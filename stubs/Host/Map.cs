@@ -27,15 +27,10 @@ namespace renvofen.micaps3
         }
     }
 
-    /// <summary>
-    /// The map control; it is its own drawing surface. Like a GL view it renders a frame only when
-    /// asked (Redraw, a new size) and shows the last frame again when it is merely uncovered.
-    /// </summary>
+    /// <summary>The map control; it is its own drawing surface.</summary>
     public class MapView : Control
     {
         readonly basic.OPENGL.GLGraphics graphic;
-        Bitmap frame;
-        bool stale = true;
 
         public MapView()
         {
@@ -57,30 +52,13 @@ namespace renvofen.micaps3
 
         public void Redraw()
         {
-            stale = true;
             Refresh();
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            Size size = new Size(Math.Max(1, ClientSize.Width), Math.Max(1, ClientSize.Height));
-            if (frame == null || frame.Size != size)
-            {
-                if (frame != null) frame.Dispose();
-                frame = new Bitmap(size.Width, size.Height);
-                stale = true;
-            }
-            if (stale)
-            {
-                stale = false;
-                using (Graphics g = Graphics.FromImage(frame))
-                {
-                    g.Clear(BackColor);
-                    graphic.graphics = g;
-                    base.OnPaint(new PaintEventArgs(g, ClientRectangle));
-                }
-            }
-            e.Graphics.DrawImage(frame, 0, 0);
+            graphic.graphics = e.Graphics;
+            base.OnPaint(e);
         }
     }
 }
