@@ -7,7 +7,8 @@ using Xunit;
 
 namespace AlarmTests
 {
-    // Jobs 1, 2, 5, 6, 7, 8 and 10, through the host stand-in's window as it loads the plug-in.
+    // Start, toolbar button, county lookup, panel, fill, click selection and resize, through the host
+    // stand-in's window as it loads the plug-in.
     public class HostTests
     {
         static MainForm StartHost()

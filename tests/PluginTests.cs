@@ -8,7 +8,7 @@ using Xunit;
 
 namespace AlarmTests
 {
-    // Jobs 3, 4 and 9: the plug-in's format tests, its layer file and the layer's settings.
+    // The plug-in's format tests, its layer file and the layer's settings.
     public class PluginTests
     {
         [Fact]
