@@ -46,7 +46,7 @@ namespace renvofen.micaps3
             alarmDoPanel.Parent = viewArea;
             alarmDoPanel.Visible = false;
 
-            ToolStripSeparator ts6 = new ToolStripSeparator();
+            ToolStripSeparator separator = new ToolStripSeparator();
 
             ToolStripButton alarmDoToolStripButton = new System.Windows.Forms.ToolStripButton();
             // Throws if alarm.ico is missing from the deploy folder, so the button is never added
@@ -61,7 +61,7 @@ namespace renvofen.micaps3
 
             //监听dlg中的输出按钮，用于删除alarm.txt文件            
             alarmDoPanel.button5.Click += new EventHandler(this.btn_clicked);
-            ts.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {ts6, alarmDoToolStripButton});
+            ts.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {separator, alarmDoToolStripButton});
             ToolStripButton[] boundedToolStripButton = new ToolStripButton[1];
             boundedToolStripButton[0] = alarmDoToolStripButton;
 
@@ -188,7 +188,7 @@ namespace renvofen.micaps3
         {
             string[] sa = new string[100];
             int posStart = -1;
-            bool getDigitalBegin = false;
+            bool inToken = false;
             // Index 0 is reserved for the count, so filling starts at 1.
             int numfound = 1;
             int Len = 0;
@@ -210,17 +210,17 @@ namespace renvofen.micaps3
                       || (line[i] >= 'A' && line[i] <= 'Z') ||
                        line[i] > 128)
                 {
-                    if (!getDigitalBegin)
+                    if (!inToken)
                     {
-                        getDigitalBegin = true;
+                        inToken = true;
                         posStart = i;
                     }
                 }
                 else
                 {
-                    if (getDigitalBegin)
+                    if (inToken)
                     {
-                        getDigitalBegin = false;
+                        inToken = false;
                         sa[numfound] = line.Substring(posStart, i - posStart);
                         numfound++;
                     }
@@ -229,7 +229,7 @@ namespace renvofen.micaps3
 
             // A token still open at the scan end is kept up to that end; "diamond 121" gives
             // {"2","diamond","121"}.
-            if (getDigitalBegin)
+            if (inToken)
             {
                 sa[numfound] = line.Substring(posStart, Len - posStart);
                 numfound++;

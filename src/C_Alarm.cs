@@ -53,7 +53,7 @@ namespace renvofen.micaps3
         /// <summary>
         /// Starts at 100 slots and doubles whenever an outline's clicks fill it.
         /// </summary>
-        System.Drawing.PointF[] ArrayPointF = new PointF[100];
+        System.Drawing.PointF[] outlinePoints = new PointF[100];
         public int pointNum;
 
         //2008-08-28 Modify
@@ -185,7 +185,7 @@ namespace renvofen.micaps3
                 PointF[] pt = new PointF[n];
                 for (int i = 0; i < n; i++)
                 {
-                    this.map.MemTY(this.ArrayPointF[i].X, this.ArrayPointF[i].Y, ref x, ref y); 
+                    this.map.MemTY(this.outlinePoints[i].X, this.outlinePoints[i].Y, ref x, ref y); 
                     pt[i].X = x;
                     pt[i].Y = y;
                 }
@@ -333,7 +333,7 @@ namespace renvofen.micaps3
 
             if (property.区域选择)
             {
-                if (pointNum == ArrayPointF.Length) Array.Resize(ref this.ArrayPointF, pointNum * 2);
+                if (pointNum == outlinePoints.Length) Array.Resize(ref this.outlinePoints, pointNum * 2);
                 if (statusId == 0 && mouseId == 0)
                 {
                     if (pointNum == 0)
@@ -343,15 +343,15 @@ namespace renvofen.micaps3
 
                     // Stores the vertex at pointNum before incrementing, so pointNum always equals
                     // the number of stored clicks.
-                    this.ArrayPointF[pointNum] = new PointF(lon, lat);
+                    this.outlinePoints[pointNum] = new PointF(lon, lat);
                     float x1 = 0, y1 = 0, x2 = 0, y2 = 0;
 
                     using (Graphics g = this.map.ViewWidget.CreateGraphics())
                     {
                         if (pointNum > 0)
                         {
-                            this.map.MemTY(this.ArrayPointF[pointNum - 1].X, this.ArrayPointF[pointNum - 1].Y, ref x1, ref y1);
-                            this.map.MemTY(this.ArrayPointF[pointNum].X, this.ArrayPointF[pointNum].Y, ref x2, ref y2);
+                            this.map.MemTY(this.outlinePoints[pointNum - 1].X, this.outlinePoints[pointNum - 1].Y, ref x1, ref y1);
+                            this.map.MemTY(this.outlinePoints[pointNum].X, this.outlinePoints[pointNum].Y, ref x2, ref y2);
                             using (Pen pen = new Pen(Color.Blue, 2.0f)) g.DrawLine(pen, x1, y1, x2, y2);
                         }
                         g.Dispose();
@@ -366,7 +366,7 @@ namespace renvofen.micaps3
                 // checking statusId.
                 if (mouseId == 2)
                 {
-                    this.ArrayPointF[pointNum] = new PointF(lon, lat);
+                    this.outlinePoints[pointNum] = new PointF(lon, lat);
                     PointF point1 = new PointF(lon, lat);
                     this.polyLines.Add(point1);
 
@@ -383,7 +383,7 @@ namespace renvofen.micaps3
 
                             for (int n = 0; n < this.polyLines.Count; n++)
                             {
-                                this.map.MemTY(this.ArrayPointF[n].X, this.ArrayPointF[n].Y, ref px, ref py);
+                                this.map.MemTY(this.outlinePoints[n].X, this.outlinePoints[n].Y, ref px, ref py);
                                 pointF[n].X = px; pointF[n].Y = py;
                                 if (xMax < px) xMax = px;
                                 if (yMax < py) yMax = py;

@@ -18,7 +18,7 @@ namespace renvofen.micaps3
         string appVersion;
         bool selDown = false, selRegion = false;
         bool drawCheck = false;
-        int strNoRegioNumber;
+        int noRegionNumber;
 
         #region property
         [Description("版本"), ReadOnly(true), Category("基本设置")]
@@ -66,8 +66,8 @@ namespace renvofen.micaps3
         [Description("无法匹配区域"), Category("基本设置")]
         public int 无法匹配区域
         {
-            get { return strNoRegioNumber; }
-            set { strNoRegioNumber = value; }
+            get { return noRegionNumber; }
+            set { noRegionNumber = value; }
         }
         #endregion
    
