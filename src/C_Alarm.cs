@@ -219,18 +219,17 @@ namespace renvofen.micaps3
                         int pntNum;
                         unsafe
                         {
-                            float* arrayRegion;
-                            arrayRegion = getAllRegionBoundaryByName(RegionName, out pntNum);                        
+                            float* arrayRegion = getAllRegionBoundaryByName(RegionName, out pntNum);
                             
                             ///判断无法匹配区域
-                            if ((IntPtr)arrayRegion == IntPtr.Zero)
+                            if (arrayRegion == null)
                             {
                                 this.NoExistNum++;
                                 if (this.NoExist == "") this.NoExist += RegionName;
-                                else if (this.NoExist != "") this.NoExist += "、"+RegionName;
+                                else this.NoExist += "、"+RegionName;
                             }
                             
-                            if ((IntPtr)arrayRegion != IntPtr.Zero)
+                            if (arrayRegion != null)
                             {
                                 int pntNum1;
                                 int start = 1;
@@ -245,7 +244,7 @@ namespace renvofen.micaps3
                                     for (int i = 0; i < pntNum1; i++)
                                     {
                                         map.MemTY(arrayRegion[start], arrayRegion[start + 1], ref x, ref y);
-                                        start++; start++;
+                                        start += 2;
                                         pointF[i].X = x;
                                         pointF[i].Y = y;
                                     }
@@ -354,7 +353,6 @@ namespace renvofen.micaps3
                             this.map.MemTY(this.outlinePoints[pointNum].X, this.outlinePoints[pointNum].Y, ref x2, ref y2);
                             using (Pen pen = new Pen(Color.Blue, 2.0f)) g.DrawLine(pen, x1, y1, x2, y2);
                         }
-                        g.Dispose();
                     }
 
                     pointNum++;
@@ -422,10 +420,10 @@ namespace renvofen.micaps3
                             // Deduplicates the names in order; entry 0 is taken as is, and
                             // unfilled slots are null, so null is kept as one more distinct name.
                             count = 1;
-                            string[] regionName = new string[900];
+                            string[] regionName = new string[this.ctyNameArr.Length];
                             regionName[0] = this.ctyNameArr[0];
                             bool reName = true;
-                            for (int i = 1; i < 900; i++)
+                            for (int i = 1; i < this.ctyNameArr.Length; i++)
                             {
                                 for (int j = 0; j < count; j++)
                                 {
@@ -460,11 +458,7 @@ namespace renvofen.micaps3
 
                             //用 SolidColor 设置了透明参数
                             using (SolidBrush outline = new SolidBrush(Color.FromArgb(100, 0, 0, 255))) g.FillPolygon(outline, pointF);
-
-                            string strCol = AlarmTestFormat.alarmDoPanel.comboBox2.Text;
-                            string strAlar = AlarmTestFormat.alarmDoPanel.comboBox1.Text;
                         }
-                        g.Dispose();
                     }
                     // Resets the vertex count so the next left-click starts a new outline, and
                     // Draw then paints the closed one.
@@ -482,20 +476,18 @@ namespace renvofen.micaps3
                             {
                                 for (int nj = 0; nj < c_arrayRegion.Length; nj++)
                                 {
-                                    string RegionName = "";
-                                    RegionName = c_arrayRegion[nj];
+                                    string RegionName = c_arrayRegion[nj];
                                     int pntNum;
                                     unsafe
                                     {
-                                        float* arrayRegion;
-                                        arrayRegion = getAllRegionBoundaryByName(RegionName, out pntNum);   
-                                        if ((IntPtr)arrayRegion == IntPtr.Zero)
+                                        float* arrayRegion = getAllRegionBoundaryByName(RegionName, out pntNum);
+                                        if (arrayRegion == null)
                                         {
                                             NoExistNum++;
                                             if (NoExist == "") NoExist += RegionName;
-                                            else if (NoExist != "") NoExist += "、" + RegionName;
+                                            else NoExist += "、" + RegionName;
                                         }
-                                        if ((IntPtr)arrayRegion != IntPtr.Zero)
+                                        if (arrayRegion != null)
                                         {
                                             int pntNum1;
                                             int start = 1;
@@ -508,7 +500,7 @@ namespace renvofen.micaps3
                                                 {
                                                     float px = 0, py = 0;
                                                     map.MemTY(arrayRegion[start], arrayRegion[start + 1], ref px, ref py);
-                                                    start++; start++;
+                                                    start += 2;
                                                     pointF[i].X = px;
                                                     pointF[i].Y = py;
                                                 }
@@ -534,7 +526,7 @@ namespace renvofen.micaps3
                                 property.无法匹配区域 = NoExistNum;
 
                             }
-                            else if(c_arrayRegion == null || c_arrayRegion.Length == 0)
+                            else
                             {
                                 return;
                             }
@@ -584,20 +576,18 @@ namespace renvofen.micaps3
                             {
                                 for (int nj = 0; nj < c_arrayRegion.Length; nj++)
                                 {
-                                    string RegionName = "";
-                                    RegionName = c_arrayRegion[nj];
+                                    string RegionName = c_arrayRegion[nj];
                                     int pntNum;
                                     unsafe
                                     {
-                                        float* arrayRegion;
-                                        arrayRegion = getAllRegionBoundaryByName(RegionName, out pntNum);   
-                                        if ((IntPtr)arrayRegion == IntPtr.Zero)
+                                        float* arrayRegion = getAllRegionBoundaryByName(RegionName, out pntNum);
+                                        if (arrayRegion == null)
                                         {
                                             NoExistNum++;
                                             if (NoExist == "") NoExist += RegionName;
-                                            else if (NoExist != "") NoExist += "、" + RegionName;
+                                            else NoExist += "、" + RegionName;
                                         }
-                                        if ((IntPtr)arrayRegion != IntPtr.Zero)
+                                        if (arrayRegion != null)
                                         {
                                             int pntNum1;
                                             int start = 1;
@@ -610,7 +600,7 @@ namespace renvofen.micaps3
                                                 {
                                                     float px = 0, py = 0;
                                                     map.MemTY(arrayRegion[start], arrayRegion[start + 1], ref px, ref py);
-                                                    start++; start++;
+                                                    start += 2;
                                                     pointF[i].X = px;
                                                     pointF[i].Y = py;
                                                 }
@@ -636,7 +626,7 @@ namespace renvofen.micaps3
                                 property.无法匹配区域 = NoExistNum;
 
                             }
-                            else if(c_arrayRegion == null || c_arrayRegion.Length == 0){
+                            else{
                                 // Replaces a null list with an empty one, so later checks in Draw
                                 // see length zero instead of null.
                                 c_arrayRegion = new string[0];
