@@ -152,20 +152,18 @@ namespace renvofen.micaps3
                 alarmDoPanel.button5.Click += new EventHandler(this.btn_clicked);
             }
             alarmDoPanel.Visible = !alarmDoPanel.Visible;
-            string fileName;
+            string fileName = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "modual\\alarm\\alarm.txt";
             if (alarmDoPanel.Visible)
             {
                 alarmDoPanel.BringToFront();
                 // While shown, toolbar input is routed to this module; hiding hands it back to the
                 // main module.
                 GlobalRes.currentToolBarRegisterModualName = "RENVOFEN_MICAPS3_ALARM";
-                fileName = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "modual\\alarm\\alarm.txt";
                 // Showing announces alarm.txt as ready; hiding announces it as deleted.
                 this.FireUIMessage("DataReady", fileName);
             }
             else
             {
-                fileName = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "modual\\alarm\\alarm.txt";
                 this.FireUIMessage("DELETEDATA", fileName);
                 GlobalRes.currentToolBarRegisterModualName = "RENVOFEN_MICAPS3_MAIN";
             }
@@ -263,7 +261,6 @@ namespace renvofen.micaps3
             // Fewer than two tokens cannot hold "diamond 121".
             if(Convert.ToInt32(sa[0])<2)
             {
-                back = "no";
                 return back;
             }
             if (sa[0] == "0")
