@@ -133,16 +133,7 @@ namespace renvofen.micaps3
         /// </summary>
         public void ButtonClicked(object sender, System.EventArgs e)
         {
-            if (alarmDoPanel == null)
-            {
-                alarmDoPanel = new alarmDo();
-                alarmDoPanel.Location = new Point(0, (viewA.Height - alarmDoPanel.Height) / 2);
-                alarmDoPanel.TopLevel = false;
-                alarmDoPanel.Parent = viewA;
-                alarmDoPanel.Visible = false;
-                alarmDoPanel.button5.Click += new EventHandler(this.btn_clicked);
-            }
-            if (alarmDoPanel.IsDisposed)
+            if (alarmDoPanel == null || alarmDoPanel.IsDisposed)
             {
                 alarmDoPanel = new alarmDo();
                 alarmDoPanel.Location = new Point(0, (viewA.Height - alarmDoPanel.Height) / 2);
